@@ -9,6 +9,7 @@ using System.Linq;
 
 using UnityEngine.UI;
 using DG.Tweening;
+using VLib;
 
 
 

@@ -111,7 +111,7 @@ public class GameMode : MonoBehaviour
 				VLab.spawnObj(spawnObjPreafbList[(num>=0 ? num : UnityEngine.Random.Range(0, spawnObjPreafbList.Count))],
 				 objectPath);
 
-		obj.SetActive (true);var down=obj.GetComponent<DownObject>();down.Init();
+		obj.SetActive (true);var down=obj.GetComponent<DownObject>();down.Init();down.speedK=speedKUP;
 	}//spawn obj
 	public void SpawnFx(Vector3 pos,int num)
 	{
@@ -195,6 +195,7 @@ public class GameMode : MonoBehaviour
 			finalNameTextList [scorePlaceInRecord].text = nameInputField.text;
 			Setting.Inst.ds.scoreItemList [scorePlaceInRecord].namePlayer = nameInputField.text;
 		}
+		Setting.Inst.SaveProgress ();
 	}
 	/// <summary>
 	/// Removes everything spawned under objectPath and restores time scale and the bonus timer for
