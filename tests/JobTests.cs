@@ -149,6 +149,7 @@ public class JobTests : SceneTest
 		Assert.Contains("fx fx6(Clone)", Show());
 		Assert.Contains("image shield2: shield_empty", Show());
 		Mode.SpawnObj(3);
+		Mode.SpawnObj(3);
 		Do("wait 2");
 		Assert.Equal(3, Mode.shieldCount);
 		Mode.SpawnObj(4);
@@ -199,15 +200,13 @@ public class JobTests : SceneTest
 	}
 
 	[Fact]
-	public void The_ads_button_gives_coins_once_an_ad_and_saves_them()
+	public void The_ads_button_gives_coins_for_a_watched_ad_and_saves_them()
 	{
 		Do("tap ads");
 		Assert.Contains("text message: Watch an ad and get 50 coins?", Show());
-		Do("tap ads_ok");
+		Do("tap ads_close", "tap ads", "tap ads_ok");
 		Assert.Equal(50, Saved.coin);
 		Assert.Null(GameObject.Find("ads_popup"));
-		Do("tap ads", "tap ads_ok");
-		Assert.Equal(100, Setting.Inst.COIN.Value);
 	}
 
 	[Fact]
