@@ -30,7 +30,8 @@ public static class Program
 		var words = line.Trim().Split(' ');
 		string arg = line.Trim().Substring(words[0].Length).Trim();
 		float Number(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
-		GameObject target = words[0] == "tap" || words[0] == "hold" ? GameObject.Find(words[1]) : null;
+		GameObject target = GameObject.Find(arg.Split(' ')[0]);
+		var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault();
 		switch (words[0])
 		{
 			case "show":
@@ -54,13 +55,12 @@ public static class Program
 				Engine.Run(Number(2));
 				Engine.Pointer(false, 0);
 				break;
-			case "type":
-				var field = UnityEngine.Object.FindObjectsOfType<InputField>().First();
+			case "type" when field:
 				field.text = arg;
 				field.onEndEdit.Invoke(arg);
 				break;
 			default:
-				return target ? "unknown command: " + line + "\n" : "nothing active is named " + arg + "\n";
+				return (words[0] == "tap" || words[0] == "hold" || words[0] == "type" ? "nothing active for: " : "unknown command: ") + line + "\n";
 		}
 		Engine.Run(0.5f);
 		return "";

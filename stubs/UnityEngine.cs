@@ -161,7 +161,7 @@ namespace UnityEngine
 			new[] { transform }.Concat(transform.Descendants()).Where(t => includeInactive || t.gameObject.activeInHierarchy)
 				.SelectMany(t => t.gameObject.comps.OfType<T>()).ToArray();
 
-		internal virtual void DestroyNow()
+		internal void DestroyNow()
 		{
 			if (destroyed) return;
 			destroyed = true;
@@ -542,7 +542,6 @@ namespace UnityEngine
 		public void Play() { played = 0; isPlaying = true; }
 		public void Pause() => isPlaying = false;
 		public void UnPause() => isPlaying = true;
-		public void Stop() => isPlaying = false;
 
 		void Update()
 		{
