@@ -8,6 +8,8 @@ using UnityEngine.UI;
 /// <summary>Plays the engine's part: loads the scene, then runs the player's commands, one a line.</summary>
 public static class Program
 {
+	const float BottomOfScreen = -12;
+
 	public static void Main(string[] args)
 	{
 		PlayerPrefs.path = "prefs.json";
@@ -82,7 +84,7 @@ public static class Program
 		foreach (var a in Resources.FindObjectsOfTypeAll<VUIAnimator>()) s.AppendLine("animator " + a.nameAnimator + ": state " + a.state);
 		foreach (var ship in UnityEngine.Object.FindObjectsOfType<Ship>())
 			s.AppendLine("ship " + ship.name + " " + ship.shipName + ": " + (ship.meshRenderer.material.color.r == 0 ? "black" : ship.meshRenderer.material.mainTexture.name) + " at " + ship.transform.position);
-		foreach (var down in UnityEngine.Object.FindObjectsOfType<DownObject>()) s.AppendLine("object " + down.name + " type " + down.typeObj + " at " + down.transform.position);
+		foreach (var down in UnityEngine.Object.FindObjectsOfType<DownObject>().Where(d => d.transform.position.y > BottomOfScreen)) s.AppendLine("object " + down.name + " type " + down.typeObj + " at " + down.transform.position);
 		foreach (var fx in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("fx"))) s.AppendLine("fx " + fx.name);
 		foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 			s.AppendLine("sound " + a.clip.name + ": " + (a.isPlaying ? "playing" : "not playing") + (a.mute ? ", muted" : ""));
