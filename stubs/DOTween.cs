@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public enum Ease { Linear, InQuad, OutQuad }
+	public enum Ease { InQuad, OutQuad }
 
 	public class Tweener
 	{
@@ -25,7 +25,7 @@ namespace DG.Tweening
 			if (!target) { Kill(); return; }
 			elapsed += deltaTime;
 			float t = duration <= 0 ? 1 : Math.Min(1, elapsed / duration);
-			apply(ease == Ease.InQuad ? t * t : ease == Ease.OutQuad ? t * (2 - t) : t);
+			apply(ease == Ease.InQuad ? t * t : t * (2 - t));
 			if (t < 1) return;
 			Kill();
 			onComplete?.Invoke();
