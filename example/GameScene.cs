@@ -17,7 +17,6 @@ public static class GameScene
 		var canvas = new GameObject("Canvas", typeof(RectTransform));
 		var game = canvas.AddComponent<Game>();
 		game.isNotChoose = isNotChoose;
-		game.isGameScene = false;
 		game.mainCanvasRect = (RectTransform)canvas.transform;
 		game.mainCanvasRect.rect = new Rect(0, 0, Screen.width, Screen.height);
 		var start = Add<CanvasGroup>("start", canvas.transform);

@@ -229,8 +229,8 @@ public class Game : MonoBehaviour
         //-
         isChoose.Subscribe(b => 
         {
-            // Choose-screen animations and particles run only when this is not the game scene.
-            if (!isGameScene)
+            // Choose-screen animations and particles run only in the game scene.
+            if (isGameScene)
             {
                 VUIAnimator.SetState("choose", b ? 1 : 0);
 

@@ -40,7 +40,7 @@ public class VButton : MonoBehaviour
 
 	void Start()
 	{
-		gameObject.SetActive(platform == Platfrom.Android || platform == Platfrom.Any);
+		gameObject.SetActive(platform == Platfrom.Any || platform == (Application.platform == RuntimePlatform.IPhonePlayer ? Platfrom.iOS : Platfrom.Android));
 	}
 
 	private void OnEnable()

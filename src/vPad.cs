@@ -22,12 +22,13 @@ public class VPad : MonoBehaviour
 	public float timeAnima=0.3f;
 	Tweener showTween;
 	Tweener hideTween;
+	System.IDisposable showDisposable;
 
 	//Использовать чтобы на панели даже выключенной появлялась  
 	public void OnEnableInScene()
 	{
-		// Ties the panel's active state to isShow until this component is disabled. BtnShow adds
-		// one more subscription on each call.
+		// Ties the panel's active state to isShow until this component is disabled. BtnShow keeps
+		// one subscription of its own, replaced on each call.
 		isShow.TakeUntilDisable(this).Subscribe(padRect.gameObject.SetActive);
 		if (!isShowOnEnable)
 		{
@@ -41,7 +42,9 @@ public class VPad : MonoBehaviour
 
 	public void BtnShow(int type) 
 	{
-		isShow.TakeUntilDisable(this).Subscribe(padRect.gameObject.SetActive);
+		if (showDisposable != null)
+			showDisposable.Dispose();
+		showDisposable = isShow.TakeUntilDisable(this).Subscribe(padRect.gameObject.SetActive);
 
 		VSound.Play("popupOpen");
 
@@ -62,6 +65,9 @@ public class VPad : MonoBehaviour
 		switch (type)
 		{
 			case 0:
+				if (hideTween != null)
+					hideTween.Kill();
+
 				isOpen.Value = true;
 				isShow.Value = true;
 				padRect.anchoredPosition = showV3;
@@ -94,6 +100,9 @@ public class VPad : MonoBehaviour
 		switch (type)
 		{
 			case 0:
+				if (showTween != null)
+					showTween.Kill();
+
 				padRect.anchoredPosition = hideV3;
 				isOpen.Value = false;
 				isShow.Value = false;

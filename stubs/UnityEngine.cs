@@ -398,8 +398,12 @@ namespace UnityEngine
 
 	public enum SystemLanguage { English, Russian }
 
+	public enum RuntimePlatform { Android, IPhonePlayer }
+
 	public static class Application
 	{
+		/// <summary>The phone the game runs on; the host may set it.</summary>
+		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage =>
 			CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English;
 		public static void OpenURL(string url) => Console.WriteLine("open " + url);

@@ -89,6 +89,7 @@ public class JobTests : SceneTest
 		var show = Show();
 		Assert.Contains("animator quest: state 1", show);
 		Assert.Contains("animator choose: state 0", show);
+		Assert.DoesNotContain("ship ship0", show);
 		Assert.Contains("text quest0: Open all ships <b>(1/4)</b>", show);
 		Assert.Contains("text quest4: Play 20 times <b>(0/20)</b>", show);
 		Assert.Contains("image quest_box0: quest_box_0", show);
@@ -244,6 +245,17 @@ public class JobTests : SceneTest
 		Assert.False(pad.padRect.gameObject.activeSelf);
 		Do("tap settings", "tap close_settings");
 		Assert.False(pad.padRect.gameObject.activeSelf);
+		Do("tap settings");
+		Engine.Tap(GameObject.Find("settings"));
+		pad.BtnShow(0);
+		Do("wait 0.5");
+		Assert.True(pad.padRect.gameObject.activeSelf);
+		Do("tap close_settings");
+		Engine.Tap(GameObject.Find("settings"));
+		Engine.Tap(GameObject.Find("close_settings"));
+		Do("wait 0.5", "tap settings");
+		Assert.True(pad.padRect.gameObject.activeSelf);
+		Do("tap close_settings");
 
 		Do("tap settings", "tap sound", "tap vibro", "tap camera");
 		Assert.Contains("sound game_music_01: playing, muted", Show());

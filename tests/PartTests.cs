@@ -36,6 +36,16 @@ public class PartTests : SceneTest
 		typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy.GetComponent<VButton>(), VButton.Platfrom.iOS);
 		Do("wait 0.1");
 		Assert.False(copy.activeSelf);
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		var onIos = new[] { VButton.Platfrom.iOS, VButton.Platfrom.Android }.Select(p =>
+		{
+			var button = Object.Instantiate(color1.gameObject, color1.transform.parent);
+			typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button.GetComponent<VButton>(), p);
+			return button;
+		}).ToList();
+		Do("wait 0.1");
+		Assert.True(onIos[0].activeSelf);
+		Assert.False(onIos[1].activeSelf);
 	}
 
 	[Fact]

@@ -16,6 +16,7 @@ public abstract class SceneTest
 		VPreferences.cameraEnabled.Value = false;
 		VPreferences.soundEnabled.Value = VPreferences.vibrationEnabled.Value = VPreferences.lightEnabled.Value = true;
 		VButton.listObject.Clear();
+		Application.platform = RuntimePlatform.Android;
 		Restart(false);
 	}
 
