@@ -246,12 +246,12 @@ public class JobTests : SceneTest
 		Do("tap settings", "tap close_settings");
 		Assert.False(pad.padRect.gameObject.activeSelf);
 		Do("tap settings");
-		Engine.Tap(GameObject.Find("settings"));
+		Engine.Tap(pad.gameObject);
 		pad.BtnShow(0);
 		Do("wait 0.5");
 		Assert.True(pad.padRect.gameObject.activeSelf);
 		Do("tap close_settings");
-		Engine.Tap(GameObject.Find("settings"));
+		Engine.Tap(pad.gameObject);
 		Engine.Tap(GameObject.Find("close_settings"));
 		Do("wait 0.5", "tap settings");
 		Assert.True(pad.padRect.gameObject.activeSelf);

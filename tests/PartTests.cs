@@ -32,15 +32,16 @@ public class PartTests : SceneTest
 		Assert.Equal(1, color1.state.Value);
 		Assert.Equal(0, Ds.colorShipList[0]);
 
+		var platform = typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic);
 		var copy = Object.Instantiate(color1.gameObject, color1.transform.parent);
-		typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy.GetComponent<VButton>(), VButton.Platfrom.iOS);
+		platform.SetValue(copy.GetComponent<VButton>(), VButton.Platfrom.iOS);
 		Do("wait 0.1");
 		Assert.False(copy.activeSelf);
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		var onIos = new[] { VButton.Platfrom.iOS, VButton.Platfrom.Android }.Select(p =>
 		{
 			var button = Object.Instantiate(color1.gameObject, color1.transform.parent);
-			typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button.GetComponent<VButton>(), p);
+			platform.SetValue(button.GetComponent<VButton>(), p);
 			return button;
 		}).ToList();
 		Do("wait 0.1");
