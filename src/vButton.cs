@@ -19,8 +19,8 @@ public class VButton : MonoBehaviour
 	public IntReactiveProperty state;
 	public List<string> soundNames;
 	public KeyCode key;
-	public enum Platfrom { Any = 0, Android = 1, iOS = 2 };
-	[SerializeField] Platfrom platform;
+	public enum Platform { Any = 0, Android = 1, iOS = 2 };
+	[SerializeField] Platform platform;
 
 
 	[Header("Ресурсы")]
@@ -40,7 +40,7 @@ public class VButton : MonoBehaviour
 
 	void Start()
 	{
-		gameObject.SetActive(platform == Platfrom.Any || platform == (Application.platform == RuntimePlatform.IPhonePlayer ? Platfrom.iOS : Platfrom.Android));
+		gameObject.SetActive(platform == Platform.Any || platform == (Application.platform == RuntimePlatform.IPhonePlayer ? Platform.iOS : Platform.Android));
 	}
 
 	private void OnEnable()

@@ -34,11 +34,11 @@ public class PartTests : SceneTest
 
 		var platform = typeof(VButton).GetField("platform", BindingFlags.Instance | BindingFlags.NonPublic);
 		var copy = Object.Instantiate(color1.gameObject, color1.transform.parent);
-		platform.SetValue(copy.GetComponent<VButton>(), VButton.Platfrom.iOS);
+		platform.SetValue(copy.GetComponent<VButton>(), VButton.Platform.iOS);
 		Do("wait 0.1");
 		Assert.False(copy.activeSelf);
 		Application.platform = RuntimePlatform.IPhonePlayer;
-		var onIos = new[] { VButton.Platfrom.iOS, VButton.Platfrom.Android }.Select(p =>
+		var onIos = new[] { VButton.Platform.iOS, VButton.Platform.Android }.Select(p =>
 		{
 			var button = Object.Instantiate(color1.gameObject, color1.transform.parent);
 			platform.SetValue(button.GetComponent<VButton>(), p);
