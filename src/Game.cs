@@ -193,7 +193,7 @@ public class Game : MonoBehaviour
             Setting.Inst.ds.colorShipList[Setting.Inst.gb.choose] = x.id;
             ApplyColor();
 
-            List<VButton> list = FindObjectsOfType<VButton>().ToList().Where(btn => btn.nameObject == "color").ToList();
+            List<VButton> list = FindObjectsOfType<VButton>().Where(btn => btn.nameObject == "color").ToList();
             foreach (var item in list)
             {
                 item.state.Value = 0;
