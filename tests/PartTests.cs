@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 20 to 24, the parts that the scene and the game use, and the rules the jobs rest on.</summary>
+/// <summary>The parts that the scene and the game use, and the rules the game rests on.</summary>
 public class PartTests : SceneTest
 {
 	[Fact]

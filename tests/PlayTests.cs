@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 19, each as the player runs it from the example's commands.</summary>
-public class JobTests : SceneTest
+/// <summary>What the player does, each as it runs from the example's commands.</summary>
+public class PlayTests : SceneTest
 {
 	[Fact]
 	public void Start_shows_the_start_screen_with_ambience_music_and_hidden_ships()
